@@ -59,7 +59,7 @@ public class CubemapCapturer : MonoBehaviour {
         string name = (fileName != string.Empty) ? fileName : "cube";
 
         List<byte> byteIM = new List<byte>();
-        string path = "Assets\\Textures\\" + name + ".png";
+        string path = Path.Combine("Assets", "Textures", name + ".png");
 
         // The strip is 6*resolution by resolution with faces in the order -X, +X, +Y, -Y, -Z, +Z.
         Texture2D texture = new Texture2D(6 * resolution, resolution, TextureFormat.RGB24, false);
@@ -77,6 +77,10 @@ public class CubemapCapturer : MonoBehaviour {
         texture.SetPixels(5 * resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.PositiveZ).Reverse().ToArray(), resolution));
         
 
+        if (!Directory.Exists(Path.GetDirectoryName(path)))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+        }
         File.WriteAllBytes(path, texture.EncodeToPNG());
 
         

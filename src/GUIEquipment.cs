@@ -1,5 +1,4 @@
 using Inventory;
-using UI;
 using UnityEngine;
 
 public class GUIEquipment : MonoBehaviour, IUpdatable

@@ -1,6 +1,5 @@
 using System;
 using Inventory;
-using UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -114,7 +113,7 @@ public class GUIInventoryView : MonoBehaviour, IUpdatable
 			Destroy(t.gameObject);
 		
 		// Cells fill left to right and wrap to the next row once width is reached.
-		foreach(var item in Inventory)
+		foreach(Slot item in Inventory)
 		{
 			if(currentX >= width)
 			{

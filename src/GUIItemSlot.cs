@@ -1,6 +1,5 @@
 using System.Collections;
 using Inventory;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

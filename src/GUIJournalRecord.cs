@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 
 /// <summary>
 /// Wraps an IQuestInfo, forwarding reads to it and showing its name and description.

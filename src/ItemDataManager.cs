@@ -42,7 +42,7 @@ public class ItemDataManager : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
         self = this;
-        NotEnoughException.library = library;
 	    Load();
+        NotEnoughException.library = library;
 	}
 }

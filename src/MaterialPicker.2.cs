@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 [RequireComponent(typeof(Renderer))]
 [ExecuteInEditMode]
-public class MaterialPicker : MonoBehaviour
+public partial class MaterialPicker : MonoBehaviour
 {
     // Это списки, из которых берутся объекты по переданным номерам материалов (blade_mat и jewel_mat).
     public List<Material> blades;

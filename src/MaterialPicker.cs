@@ -1,12 +1,10 @@
 using UnityEngine;
 
-public class MaterialPicker : MonoBehaviour {
+public partial class MaterialPicker : MonoBehaviour {
 	public Texture2D[] materials;
 	internal int i = 0;
 	void Awake() {
 		Dirty = false;
-	}
-	void Start() {
 	}
 	/// <summary>
 	/// Textures are pushed to the renderers at most once per frame, only after a change.

@@ -58,11 +58,11 @@ namespace Inventory {
         public static explicit operator XElement(CraftRecipe recipe) {
             var element = new XElement("Recipe", new XAttribute("name", recipe.name));
             var ingr = new XElement("Ingredients");
-            foreach(var slot in recipe.ingredients)
+            foreach(Slot slot in recipe.ingredients)
                 ingr.Add(new XElement("Item", new XAttribute("name", Inventory.Item.TypeHelper.Get(slot.item)), slot.count));
             element.Add(ingr);
             var prod = new XElement("Products");
-            foreach(var slot in recipe.products)
+            foreach(Slot slot in recipe.products)
                 prod.Add(new XElement("Item", new XAttribute("name", Inventory.Item.TypeHelper.Get(slot.item)), slot.count));
             element.Add(prod);
             return element;

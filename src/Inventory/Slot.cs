@@ -19,7 +19,7 @@ namespace Inventory {
             this.count = count;
         }
 
-        public Slot(Item item, int count) {
+        public Slot(Item item, int count = 1) {
             this.item = item.typecode;
             this.count = count;
         }
@@ -50,7 +50,7 @@ namespace Inventory {
         public static ItemDataCollection library;
 
         public NotEnoughException(string what, int item) : base(what) {
-            // Needs the static library to be set before any instance is created.
+            // Uses the static library, which ItemDataManager.Awake sets once Load has built it.
             type = library.Get(item).Type;
         }
     }
