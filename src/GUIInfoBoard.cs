@@ -30,7 +30,6 @@ public class GUIInfoBoard : MonoBehaviour, IUpdatable
 
 	private void Start()
 	{
-		Selected = null;
 	}
 
 	public IUpdatable Parent { get { return parent; } set { parent = value; } }
