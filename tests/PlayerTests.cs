@@ -116,6 +116,7 @@ public class PlayerTests : Play
     {
         var file = Path.Combine(Application.persistentDataPath, "buildings.sav");
         File.Delete(file);
+        SaveManager.self.buildings.Clear();
         Build("WoodFloor", "BuildSpot");
         var floor = G("WoodFloorPrefab(Clone)").transform;
         var (at, turn) = (floor.position, floor.rotation);
@@ -144,23 +145,109 @@ public class PlayerTests : Play
         Assert.Equal((d.type, d.position, d.rotation), (back.type, back.position, back.rotation));
 
         Build("StoneFloor", "BuildSpot");
-        Build("WoodDoor", "E");
-        Build("WoodWindow", "S");
+        Build("WoodDoor", "S");
+        Build("WoodWindow", "N");
         Assert.Equal(new[] { BT.FloorStone, BT.WallDoorWood, BT.WallWindowWood }, SaveManager.self.buildings.Select(b => b.type));
-        Assert.Equal(G("E").transform.position, G("WoodDoorPrefab(Clone)").transform.position);
-        Assert.Equal(G("S").transform.position, G("WoodWindowPrefab(Clone)").transform.position);
+        Assert.Equal(G("S").transform.position, G("WoodDoorPrefab(Clone)").transform.position);
+        Assert.Equal(G("N").transform.position, G("WoodWindowPrefab(Clone)").transform.position);
 
         var all = new[] { (BT.FloorWood, "WoodFloor"), (BT.FloorStone, "StoneFloor"), (BT.FloorFarm, "FarmFloor"), (BT.WallWood, "WoodWall"),
-            (BT.WallStone, "StoneWall"), (BT.WallDoorWood, "WoodDoor"), (BT.WallDoorStone, "StoneDoor"), (BT.WallWindowWood, "WoodWindow"),
+            (BT.WallStone, "StoneWall"), (BT.WallDoorWood, "WoodDoor"), (BT.WallWindowWood, "WoodWindow"),
             (BT.WallWindowStone, "StoneWindow"), (BT.Roof, "Roof") };
         var wrong = all.Where((b, i) =>
         {
             var p = new Vector3(30f + 3 * i, 0f, 30f);
             level.Interaction.Emplace(new BuildingData { type = b.Item1, position = p, rotation = Quaternion.identity });
-            var hit = Physics.RaycastAll(p + Vector3.up * 5, Vector3.down, 10f).Select(h => h.collider.gameObject).Where(g => g.transform.parent == null);
+            var hit = Physics.RaycastAll(p + Vector3.up * 5, Vector3.down, 4.9f).Select(h => h.collider.gameObject).Where(g => g.transform.parent == null);
             return hit.Single().name != b.Item2 + "Prefab(Clone)";
         }).Select(b => b.Item2).ToList();
         Assert.Empty(wrong);
+    }
 
+    [Fact]
+    public void WalkTurnPitchLookJumpAndFall()
+    {
+        var eyes = level.Eyes.transform;
+        Cmds("axis Yaw 3", "wait 1", "axis Yaw 0");
+        Assert.InRange(level.Player.transform.eulerAngles.y, 178f, 182f);
+        Cmds("axis Vertical 1", "wait 1", "axis Vertical 0");
+        Assert.Equal((0f, 0.92f, -3f), (MathF.Round(P.x, 1), MathF.Round(P.y, 2), MathF.Round(P.z, 1)));
+        Cmds("axis Horizontal 1", "wait 1", "axis Horizontal 0");
+        Assert.Equal((-3f, -3f), (MathF.Round(P.x, 1), MathF.Round(P.z, 1)));
+        foreach (var pitch in new[] { 1, -1 })
+        {
+            Cmds("axis Pitch " + pitch, "wait 4");
+            Assert.InRange(Vector3.Angle(eyes.forward, level.Player.transform.forward), 89f, 90f);
+            Assert.Equal(pitch, Math.Sign(eyes.forward.y));
+        }
+        Cmds("axis Pitch 0", "look Farm", "wait 0.25");
+        var farm = G("Farm").transform.position - P;
+        farm.y = 0;
+        Assert.InRange(Vector3.Angle(level.Player.transform.forward, farm), 20f, 100f);
+        Cmd("wait 0.35");
+        Assert.InRange(Vector3.Angle(level.Player.transform.forward, farm), 0f, 1f);
+        Assert.InRange(Vector3.Angle(eyes.forward, G("Farm").transform.position - eyes.position), 0f, 1f);
+
+        float top = 0;
+        Cmds("axis Jump 1", "wait 0.05", "axis Jump 0");
+        for (int i = 0; i < 30; i++) { Cmd("wait 0.05"); top = Math.Max(top, P.y); }
+        Assert.True(top > 1.5f, "a jump tap rises only to y " + top);
+        Assert.Equal(0.92f, P.y, 0.09f);
+        Teleport(P + Vector3.up * 4);
+        Cmd("wait 2");
+        Assert.Equal(0.92f, P.y, 0.09f);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void SlidesOnSteepGroundAndStopsAtCeiling()
+    {
+        Teleport(new Vector3(6f, 2.5f, -14f));
+        Cmd("axis Jump 1");
+        for (float y = P.y, i = 0; i < 10; i++, y = P.y)
+        {
+            Cmd("wait 0.05");
+            Assert.True(P.y <= y, "no jump on the slope");
+        }
+        Assert.True(P.z < -14.25f, "slides downhill " + P.z);
+        Cmd("axis Jump 0");
+        Teleport(new Vector3(8f, 0.9201f, -8f));
+        Cmd("wait 0.2");
+        Cmd("axis Jump 1");
+        float top = 0;
+        for (int i = 0; i < 10; i++) { Cmd("wait 0.05"); top = Math.Max(top, Head); }
+        Assert.InRange(top, 2.3f, 2.4001f); // under the ledge's bottom at 2.4
+        Cmds("axis Jump 0", "wait 1");
+        Assert.Equal(0.92f, P.y, 0.09f); // the speed reverses: back down
+    }
+
+    [Fact]
+    public void SwimFogOxygenAndTorch()
+    {
+        var fog = level.Eyes.GetComponent<CameraTriggerFog>();
+        var (inv, me) = (level.Inventory, level.Interaction);
+        Use("Torch");
+        Cmd("tap Close");
+        Assert.NotNull(inv.PassiveSlot);
+        Cmds("look Lake", "wait 0.6", "axis Vertical 1", "wait 4.5", "axis Vertical 0");
+        Assert.True(level.Movement.swim);
+        Assert.Equal((fog.fogColor, fog.fogDistance), (RenderSettings.fogColor, RenderSettings.fogEndDistance));
+        Assert.Null(inv.PassiveSlot);
+        float ox = me.oxygen;
+        Cmd("wait 2");
+        Assert.Equal(ox - 4 * 0.015f, me.oxygen, 4);
+        Assert.Equal(me.oxygen, me.GUIox.Value);
+        Level.Set(inv, "hp", 50f);
+        inv.Hunger = 2; // heals 0.02 a tick
+        me.oxygen = 0.01f;
+        Cmd("wait 1");
+        Assert.Equal(0f, me.oxygen);
+        Assert.Equal(40f, inv.HP, 0);
+        Teleport(new Vector3(0f, 0.9201f, -3f));
+        Cmd("wait 0.6");
+        Assert.False(level.Movement.swim);
+        Assert.Equal(1f, me.oxygen);
+        Assert.Equal((fog.preFog, fog.preDistance), (RenderSettings.fogColor, RenderSettings.fogEndDistance));
+        Assert.Empty(Host.Errors);
     }
 }

@@ -182,7 +182,7 @@ public class SceneTests : Play
         Assert.Equal("Icons/ChestQuest", icon.sprite.name);
 
         // The map camera follows the player; the eyes' camera culls additional geometry at 150.
-        Teleport(new Vector3(3f, 0.36f, 2f));
+        Teleport(new Vector3(3f, 0.93f, 2f));
         Cmd("wait 0.1");
         Assert.Equal(level.Player.transform.position, Host.Find("MapCamera").transform.position);
         var cull = level.Eyes.GetComponent<Camera>().layerCullDistances;

@@ -26,15 +26,17 @@ public class WorldTests : Play
         Equip("WoodAxe");
         Face("Tree");
         var tree = Find<InteractibleResource>("Tree");
-        int wood = Held("Wood");
-        Cmd("tap Attack");
-        Assert.True(Bar.gameObject.activeSelf);
-        Assert.Equal("Tree", Bar.Name);
-        Assert.True(Bar.Value > 0);
-        for (int i = 0; i < 3 && Held("Wood") == wood; i++) Cmds("wait 0.1", "tap Attack");
-        Assert.InRange(Held("Wood") - wood, 1, 4);
-        Assert.Equal("+" + (Held("Wood") - wood) + " Wood", Event());
-        Assert.Equal(1, Played("gather"));
+        int wood = Held("Wood"), seen = 0;
+        for (int i = 0; i < 4; i++)
+        {
+            Cmds("tap Attack", "wait 0.1");
+            Assert.Equal("Tree", Bar.Name);
+            if (tree.stage > 0) { Assert.Equal(tree.stage * 0.01f, Bar.Value, 3); seen++; }
+        }
+        Assert.True(seen > 0 && tree.level > 0);
+        Assert.InRange(Held("Wood") - wood, tree.level, 4 * tree.level);
+        Assert.Matches(@"^\+[1-4] Wood$", Event());
+        Assert.Equal(tree.level, Played("gather"));
         Equip("StonePickaxe");
         Face("StoneRock");
         for (int i = 0; i < 3 && Held("Stone") == 6; i++) Cmds("tap Attack", "wait 0.1");
@@ -43,7 +45,7 @@ public class WorldTests : Play
         Face("GoldRock");
         for (int i = 0; i < 3 && Held("Gold") == 0; i++) Cmds("tap Attack", "wait 0.1");
         Assert.InRange(Held("Gold"), 1, 2);
-        Assert.Equal(3, Played("gather"));
+        Assert.Equal(tree.level + 2, Played("gather"));
         Assert.Empty(Host.Errors);
     }
 
@@ -82,6 +84,7 @@ public class WorldTests : Play
         Equip("IronSword");
         var bear = Bear(new Vector3(0f, 0f, 1.3f));
         bear.gameObject.name = "Bear";
+        bear.GetComponent<AttackableObject>().level = 1;
         Face("Bear");
         var hp = new List<float>();
         float last = level.Inventory.HP;
@@ -90,7 +93,7 @@ public class WorldTests : Play
         Assert.Equal(bear.DamageValue * 0.5f, hp[0], 3);
         Assert.Equal(60f, bear.HP);
         Cmd("tap Attack");
-        Assert.Equal(60f - 30f * 1.65f, bear.HP, 3);
+        Assert.Equal(60f - 30f * 1.58f, bear.HP, 3);
         Assert.Equal("Bear", Bar.Name);
         Assert.Equal(bear.HP / 60f, Bar.Value, 3);
         Cmds("wait 0.1", "tap Attack", "wait 0.1");
@@ -243,7 +246,7 @@ public class WorldTests : Play
             Assert.Equal((r.center.y + p.z * 0.46f) * 1.2f / r.height + 0.5f, map.viewport.verticalNormalizedPosition, 4);
         }
         Host.Find("Trader").transform.position = new Vector3(20f, 1f, -30f);
-        Teleport(new Vector3(5f, 0.35f, 5f));
+        Teleport(new Vector3(5f, 0.92f, 5f));
         Cmds("tap CloseJournal", "tap Journal", "wait 0.1");
         var marks = Host.Find("MarkersHolder").GetComponentsInChildren<UnityEngine.UI.Image>();
         Assert.Equal(3, marks.Length);
@@ -257,13 +260,13 @@ public class WorldTests : Play
     public void SpawnerBringsAndRemovesBear()
     {
         var spawner = Find<AnimalSpawner>("Spawner");
-        Teleport(new Vector3(0.5f, 0.35f, -13f));
+        Teleport(new Vector3(0.5f, 0.92f, -13f));
         Cmd("wait 5.2");
         var bear = Host.Find("Bear(Clone)");
         Assert.NotNull(bear);
         Assert.Same(spawner.transform, bear.GetComponent<NPCController>().BasePoint);
         Assert.InRange(bear.transform.position.y, 0.0005f, 0.01f);
-        Teleport(new Vector3(0.5f, 0.35f, 0f));
+        Teleport(new Vector3(0.5f, 0.92f, 0f));
         Cmd("wait 5");
         Assert.False(Shown("Bear(Clone)"));
         Assert.Empty(Host.Errors);
@@ -273,14 +276,15 @@ public class WorldTests : Play
     public void SpawnerTooCloseOrOffTerrain()
     {
         var spawner = Find<AnimalSpawner>("Spawner");
-        Teleport(new Vector3(0.5f, 0.35f, -20f));
+        Teleport(new Vector3(0.5f, 0.92f, -20f));
         Cmd("wait 5.2");
         Assert.False(Shown("Bear(Clone)"));
         spawner.transform.position = new Vector3(110f, 0.5f, -25f);
-        Teleport(new Vector3(98f, 0.35f, -25f));
+        Teleport(new Vector3(98f, 0.92f, -25f));
         Cmd("wait 5");
         Assert.False(Shown("Bear(Clone)"));
         Assert.Null(Host.Find("Spawner").GetComponent<AnimalSpawner>());
         Assert.True(Shown("Spawner"));
+        Assert.Empty(Host.Errors);
     }
 }

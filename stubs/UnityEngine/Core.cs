@@ -13,8 +13,14 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
+        string objectName;
 
-        public string name { get; set; }
+        /// <summary>A component's name is its game object's.</summary>
+        public string name
+        {
+            get { return this is Component c && c.gameObjectField != null ? c.gameObjectField.name : objectName; }
+            set { if (this is Component c && c.gameObjectField != null) c.gameObjectField.name = value; else objectName = value; }
+        }
 
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 
@@ -113,7 +119,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             Host.components.Add(c);
             return c;
