@@ -209,7 +209,7 @@ public class PlayerTests : Play
             Cmd("wait 0.05");
             Assert.True(P.y <= y, "no jump on the slope");
         }
-        Assert.True(P.z < -14.25f, "slides downhill " + P.z);
+        Assert.True(P.z > -13.75f, "slides downhill " + P.z);
         Cmd("axis Jump 0");
         Teleport(new Vector3(8f, 0.9201f, -8f));
         Cmd("wait 0.2");

@@ -74,7 +74,7 @@ namespace UnityEngine
 
         internal abstract void GetLocalBox(out Vector3 center, out Vector3 size);
 
-        internal PhysBox WorldBox()
+        internal virtual PhysBox WorldBox()
         {
             GetLocalBox(out Vector3 c, out Vector3 s);
             Vector3 h = s * 0.5f;
@@ -109,6 +109,13 @@ namespace UnityEngine
         public Vector3 velocity { get; private set; }
 
         internal override void GetLocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2f * radius, height, 2f * radius); }
+
+        /// <summary>Upright whatever the transform's rotation, as the engine's capsule is.</summary>
+        internal override PhysBox WorldBox()
+        {
+            Vector3 c = transform.position + center, h = new Vector3(radius, height * 0.5f, radius);
+            return new PhysBox { min = c - h, max = c + h };
+        }
 
         public CollisionFlags Move(Vector3 motion)
         {
