@@ -147,7 +147,6 @@ namespace UnityEngine
                     if (c is Text t && t.enabled) sb.AppendLine(depth + "text " + go.name + ": " + t.text);
                     else if (c is Slider s) sb.AppendLine(depth + "slider " + go.name + ": " + s.value.ToString("0.###", CultureInfo.InvariantCulture));
                     else if (c is Image i && i.enabled) sb.AppendLine(depth + "image " + go.name + ": " + (i.sprite != null ? i.sprite.name : "-"));
-                    else if (c is Button) sb.AppendLine(depth + "button " + go.name);
                 }
             sb.AppendLine("-- world --");
             foreach (var go in all.Where(o => !(o.transform is RectTransform) && !(o.transform.root is RectTransform)))
