@@ -14,8 +14,6 @@ namespace UnityEngine.Advertisements
     {
         public static ShowResult Result = ShowResult.Finished;
 
-        public static bool IsReady() { return true; }
-
         public static bool IsReady(string zone) { return true; }
 
         public static void Show(string zone) { Show(zone, null); }

@@ -7,7 +7,6 @@ namespace UnityEngine
 
     public class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -27,8 +26,6 @@ namespace UnityEngine
             if (events != null && events.TryGetValue(name, out string[] methods) && methods != null)
                 foreach (string method in methods) gameObject.SendMessage(method);
         }
-
-        public void ResetTrigger(string name) { triggers.RemoveAll(t => t == name); }
 
         public void SetLayerWeight(int layerIndex, float weight)
         {

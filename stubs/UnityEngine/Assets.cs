@@ -53,16 +53,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Read().ContainsKey(key); }
 
-        public static void DeleteKey(string key)
-        {
-            Dictionary<string, string> prefs = Read();
-            if (prefs.Remove(key)) Write(prefs);
-        }
-
-        public static void DeleteAll() { Write(new Dictionary<string, string>()); }
-
-        public static void Save() { }
-
         private static void Set(string key, string typedValue)
         {
             Dictionary<string, string> prefs = Read();
@@ -96,7 +86,6 @@ namespace UnityEngine
         public static string persistentDataPath => Directory.GetCurrentDirectory();
         public static string bundleIdentifier { get; set; } = "com.example.survival";
         public static string companyName { get; set; } = "ExampleCompany";
-        public static bool isPlaying => true;
 
         public static void OpenURL(string url) { Host.Log("OpenURL " + url); }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public float pitch = 1f;
         public int playCount;
         private bool playing;
 
@@ -23,7 +22,5 @@ namespace UnityEngine
             playing = true;
             playCount++;
         }
-
-        public void Stop() { playing = false; }
     }
 }

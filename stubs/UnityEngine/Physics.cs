@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Terrain", "Buildings", "AdditionalGeometry" };
 
         public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) { LayerMask m = default; m.m_Mask = intVal; return m; }
 
         public static int NameToLayer(string layerName)
@@ -26,8 +25,6 @@ namespace UnityEngine
                 if (s_Names[i] == layerName) return i;
             return -1;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length && s_Names[layer] != null ? s_Names[layer] : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -48,7 +45,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collision
@@ -105,7 +101,6 @@ namespace UnityEngine
         public float radius = 0.5f;
 
         public CollisionFlags collisionFlags { get; private set; }
-        public bool isGrounded => (collisionFlags & CollisionFlags.Below) != 0;
         public Vector3 velocity { get; private set; }
 
         internal override void GetLocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2f * radius, height, 2f * radius); }
@@ -168,7 +163,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         internal const float Skin = 1e-4f;
@@ -334,10 +328,6 @@ namespace UnityEngine
                 if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
             return found;
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) => Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(origin, direction, out RaycastHit _, maxDistance, DefaultRaycastLayers);
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) => RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) => RaycastAll(origin, direction, maxDistance, DefaultRaycastLayers);

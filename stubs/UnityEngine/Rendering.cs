@@ -37,16 +37,10 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
         public void SetInt(string name, int value) { ints[name] = value; }
-        public int GetInt(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
         public Vector4 GetVector(string name) { return vectors.TryGetValue(name, out Vector4 v) ? v : default; }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { return colors.TryGetValue(name, out Color v) ? v : default; }
-
-        public bool HasProperty(string name)
-        {
-            return floats.ContainsKey(name) || ints.ContainsKey(name) || vectors.ContainsKey(name) || colors.ContainsKey(name);
-        }
 
         protected internal override Object CloneObject()
         {
@@ -57,10 +51,7 @@ namespace UnityEngine
     public abstract class Renderer : Component
     {
         [SerializeField] private Material[] m_Materials = new Material[0];
-        [SerializeField] private bool m_Enabled = true;
         private readonly HashSet<Material> owned = new HashSet<Material>(ReferenceEqualityComparer.Instance);
-
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
         public Material[] sharedMaterials { get => m_Materials; set => m_Materials = value ?? new Material[0]; }
 
@@ -135,18 +126,6 @@ namespace UnityEngine
                     SetPixel(x + i, y + j, colors[j * blockWidth + i]);
         }
 
-        public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-
-        public Color GetPixel(int x, int y)
-        {
-            if (pixels.Length == 0) return Color.black;
-            x = Math.Clamp(x, 0, width - 1);
-            y = Math.Clamp(y, 0, height - 1);
-            return pixels[y * width + x];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
@@ -164,8 +143,6 @@ namespace UnityEngine
                     if (sx >= 0 && sy >= 0 && sx < rt.width && sy < rt.height) SetPixel(destX + i, destY + j, rt.pixels[sy * rt.width + sx]);
                 }
         }
-
-        public void Apply() { }
 
         public byte[] EncodeToPNG()
         {
@@ -248,8 +225,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera main => FindObjectOfType<Camera>();
-
         public void Render()
         {
             if (targetTexture != null) Array.Fill(targetTexture.pixels, backgroundColor);
@@ -303,10 +278,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Log(Format(message)); }
-        public static void LogWarning(object message) { Host.Log(Format(message)); }
         public static void LogError(object message) { Host.Log("Error: " + Format(message)); }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 
         private static string Format(object message) { return message == null ? "Null" : message.ToString(); }
     }

@@ -67,7 +67,6 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
         public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
 
         public float value
