@@ -103,8 +103,15 @@ public class InventoryTests : Play
         Assert.Equal("Torch", Cell("LeftHand")[0]);
         Assert.Equal("LeatherArmor", Cell("Body")[0]);
         Assert.Equal("Icons/IronSword", Find<Image>("AttackIcon").sprite.name);
+        Cmds("tap CloseInventory", "wait 0.5");
+        Assert.NotNull(Host.Find("TorchModel"));
+        Assert.Equal(1f, level.Player.GetComponent<Animator>().GetLayerWeight(1));
         Use("StoneHammer");
-        Cmd("wait 0.1");
+        Cmds("tap CloseInventory", "wait 0.5");
+        Assert.Null(Host.Find("TorchModel"));
+        Assert.Equal(0f, level.Interaction.weight);
+        Assert.Equal(0f, level.Player.GetComponent<Animator>().GetLayerWeight(1));
+        Cmd("tap Inventory");
         Assert.Null(level.Inventory.PassiveSlot);
         Assert.Equal("StoneHammer", Cell("RightHand")[0]);
         Assert.Equal("StoneHammer", Cell("LeftHand")[0]);
@@ -116,9 +123,9 @@ public class InventoryTests : Play
         Use("IronSword");
         Assert.Null(Host.Find("SwordModel"));
         Cmd("tap CloseInventory");
-        Assert.NotNull(Host.Find("SwordModel"));
         Assert.Equal("SelectOneHand", level.Player.GetComponent<Animator>().triggers.Last());
         Cmd("wait 0.1");
+        Assert.NotNull(Host.Find("SwordModel"));
         var picker = Find<MaterialPicker>("SwordModel");
         Assert.Same(picker.materials[3], picker.models[0].material.mainTexture);
         Assert.Equal("IronBlade", picker.GetComponent<MeshRenderer>().sharedMaterials[0].name);

@@ -60,6 +60,8 @@ namespace UnityEngine
             }
             RunStarts();
             Broadcast("Update");
+            foreach (var a in components.OfType<Animator>().ToList())
+                if (!a.destroyed && a.enabled && a.gameObject.activeInHierarchy) Guard(a.Update);
             SceneManager.Step();
             Resume(c => c.wait == null || (c.wait is WaitForSeconds && Time.time >= c.resumeAt) || (c.wait is Coroutine w && w.done)
                 || (c.wait is AsyncOperation op && op.isDone) || c.wait is IEnumerator);
