@@ -42,7 +42,7 @@ public class Farm : InteractibleContainer
             Inv.Add(new Inventory.Slot("Pumpkin", 1));
             actor.containerView.Show(Name, this);
             Trigger();
-            locked = false;
+            locked = true;
             stage = 0f;
             return this.tag_code;
         }

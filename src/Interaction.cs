@@ -506,16 +506,15 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 		}
 	}
 	public GameObject getBuildingPrefab(Interaction.BuildingType type) {
-		// The roof test comes first, so any type whose low two bits are both set is treated as a
-		// roof here.
-		if((type & BuildingType.Roof) == BuildingType.Roof) {
-			return roof;
-		}
-		else if((type & BuildingType.Floor) == BuildingType.Floor) {
+		// The roof test comes last, because WallDoorStone (0x23) also has both low bits set.
+		if((type & BuildingType.Floor) == BuildingType.Floor) {
 			return floors[(int)type & 0xF];
 		}
 		else if((type & BuildingType.Wall) == BuildingType.Wall) {
 			return walls[(int)type & 0xF];
+		}
+		else if((type & BuildingType.Roof) == BuildingType.Roof) {
+			return roof;
 		}
 		else return null;
 	}
@@ -630,8 +629,8 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 		if(item as UseableItem != null) {
 			var useable = item as UseableItem;
 			if(useable.type == UseableItem.Type.Food) {
-				Feed();
 				Inv.Remove(item.typecode,1);
+				Feed();
 			}
 			else {
 				inventory.InteractionSlot = item as UseableItem;

@@ -95,21 +95,20 @@ public class SoundController : MonoBehaviour
     /// </summary>
     private IEnumerator musicChanger(int comp)
     {
-        float volume = MusicVolume;
-        while (MusicVolume > 0.0f)
+        // Only the source fades, so PlayerPrefs keep the player's MusicVolume.
+        while (musicSource.volume > 0.0f)
         {
             yield return new WaitForSeconds(0.1f);
-            // The setter persists each step, so leaving mid-fade saves a partial volume.
-            MusicVolume -= 0.01f;
+            musicSource.volume -= 0.01f;
         }
         musicSource.clip = musicClips[comp];
         musicSource.Play();
-        while (MusicVolume < volume)
+        while (musicSource.volume < MusicVolume)
         {
             yield return new WaitForSeconds(0.1f);
-            MusicVolume += 0.01f;
+            musicSource.volume += 0.01f;
         }
-        // Snaps to the exact starting volume after the float steps overshoot.
-        MusicVolume = volume;
+        // Snaps to MusicVolume after the float steps overshoot.
+        musicSource.volume = MusicVolume;
     }
 }

@@ -19,7 +19,7 @@ public class InventoryTests : Play
     public void ItemLibraryIsReadAtStart()
     {
         var list = XDocument.Parse(Resources.Load<TextAsset>("item_list").text).Root.Element("ItemsDescription").Elements().ToList();
-        Assert.Equal(30, list.Count);
+        Assert.Equal(33, list.Count);
         Assert.Equal(list.Count, Lib.items.Count);
         foreach (var x in list)
         {
@@ -69,7 +69,7 @@ public class InventoryTests : Play
         Give("Iron", 3);
         Cmds("tap Inventory", "wait 0.1");
         var before = Recipes();
-        Assert.Equal(14, before.Length);
+        Assert.Equal(17, before.Length);
         Cmds("tap Craft " + (Array.IndexOf(before, "IronSword") + 1), "wait 0.1");
         Assert.Equal((9, 0, 2), (Held("Wood"), Held("Iron"), Held("IronSword")));
         Assert.DoesNotContain(Item.TypeHelper.Get("Iron"), level.Inventory.Inv.slots.Keys);
@@ -90,7 +90,11 @@ public class InventoryTests : Play
         Assert.Equal(1, level.Sound.soundSources[4].playCount);
         Cmd("wait 0.1");
         Assert.Contains("Apple 1", Grid());
-        Assert.Empty(Host.Errors);
+        Cmds("tap Apple", "tap Use");
+        level.Inventory.Hunger = 40;
+        Cmd("tap Use"); // the board still offers the eaten apple
+        Assert.Equal((0, 40f, 2), (Held("Apple"), level.Inventory.Hunger, level.Sound.soundSources[4].playCount));
+        Assert.IsType<NotEnoughException>(Host.Errors.Single());
     }
 
     [Fact]

@@ -145,14 +145,14 @@ public class PlayerTests : Play
         Assert.Equal((d.type, d.position, d.rotation), (back.type, back.position, back.rotation));
 
         Build("StoneFloor", "BuildSpot");
-        Build("WoodDoor", "S");
+        Build("StoneDoor", "S");
         Build("WoodWindow", "N");
-        Assert.Equal(new[] { BT.FloorStone, BT.WallDoorWood, BT.WallWindowWood }, SaveManager.self.buildings.Select(b => b.type));
-        Assert.Equal(G("S").transform.position, G("WoodDoorPrefab(Clone)").transform.position);
+        Assert.Equal(new[] { BT.FloorStone, BT.WallDoorStone, BT.WallWindowWood }, SaveManager.self.buildings.Select(b => b.type));
+        Assert.Equal(G("S").transform.position, G("StoneDoorPrefab(Clone)").transform.position);
         Assert.Equal(G("N").transform.position, G("WoodWindowPrefab(Clone)").transform.position);
 
         var all = new[] { (BT.FloorWood, "WoodFloor"), (BT.FloorStone, "StoneFloor"), (BT.FloorFarm, "FarmFloor"), (BT.WallWood, "WoodWall"),
-            (BT.WallStone, "StoneWall"), (BT.WallDoorWood, "WoodDoor"), (BT.WallWindowWood, "WoodWindow"),
+            (BT.WallStone, "StoneWall"), (BT.WallDoorWood, "WoodDoor"), (BT.WallDoorStone, "StoneDoor"), (BT.WallWindowWood, "WoodWindow"),
             (BT.WallWindowStone, "StoneWindow"), (BT.Roof, "Roof") };
         var wrong = all.Where((b, i) =>
         {

@@ -75,11 +75,12 @@ public class SceneTests : Play
         // Sunset sets the night music: the volume fades out, the clip changes, it fades back.
         again.Day.time = 0.549f;
         Host.Run(1.6f);
-        Assert.InRange(again.Sound.MusicVolume, 0.1f, 0.25f);
+        Assert.InRange(again.Sound.musicSource.volume, 0.1f, 0.25f);
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("Settings.MusicVolume"));
         Assert.Equal("DayMusic", again.Sound.musicSource.clip.name);
         Host.Run(5f);
         Assert.Equal("NightMusic", again.Sound.musicSource.clip.name);
-        Assert.Equal(0.3f, again.Sound.MusicVolume, 3);
+        Assert.Equal(0.3f, again.Sound.musicSource.volume, 3);
     }
 
     [Fact]

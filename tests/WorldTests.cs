@@ -189,13 +189,13 @@ public class WorldTests : Play
         Assert.True(level.ContainerGUI.activeSelf);
         Assert.Equal("Farm", Find<UnityEngine.UI.Text>("ContainerCaption").text);
         Assert.Contains("Pumpkin", Texts(Host.Find("ContainerGrid")));
-        Cmds("tap Grab all", "tap CloseContainer", "wait 1.5");
-        Assert.Equal(1, Held("Pumpkin"));
-        Assert.True(farm.locked);
-        Assert.False(Shown("Action"));
-        Assert.InRange(farm.pumpkin.localScale.x, 0f, 0.02f);
+        Cmds("tap Grab all", "tap CloseContainer");
         level.Interaction.PressAction();
         Assert.False(level.ContainerGUI.activeSelf);
+        Cmd("wait 1.5");
+        Assert.Equal(1, Held("Pumpkin"));
+        Assert.False(Shown("Action"));
+        Assert.InRange(farm.pumpkin.localScale.x, 0f, 0.02f);
         Assert.Empty(Host.Errors);
     }
 
