@@ -194,6 +194,7 @@ public class WorldTests : Play
         Assert.False(level.ContainerGUI.activeSelf);
         Cmd("wait 1.5");
         Assert.Equal(1, Held("Pumpkin"));
+        Assert.True(farm.locked);
         Assert.False(Shown("Action"));
         Assert.InRange(farm.pumpkin.localScale.x, 0f, 0.02f);
         Assert.Empty(Host.Errors);
