@@ -82,6 +82,8 @@ public class CubemapCapturer : MonoBehaviour {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
         }
         File.WriteAllBytes(path, texture.EncodeToPNG());
+        Destroy(c);
+        Destroy(texture);
 
         
     }

@@ -66,9 +66,9 @@ class Damager : MonoBehaviour
             }
 
             target.HP -= o.DamageValue;
-            // Removes only this component, so damage lands once, while the collider object waits
-            // for DestroySelf.
-            Destroy(this);
+            // Removes the whole trigger object, so damage lands once and nothing is left under the
+            // owner.
+            Destroy(this.gameObject);
         }
     }
 }

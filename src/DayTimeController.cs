@@ -83,15 +83,16 @@ public class DayTimeController : MonoBehaviour
 
     private void Skip()
     {
-        // Lands just before sunrise so the next Update raises OnSunrise.
+        // Lands just before sunrise so the next Update raises OnSunrise; a jump back over the
+        // wrap starts a new cycle.
+        if (time > sunrise) flag = flag2 = false;
         time = sunrise- 0.0001f;
     }
 
     public bool SkipNight(float intime)
     {
-        // Only true when sunrise comes after sunset in the 0-1 range, which happens when day is
-        // longer than night.
-        if(time > sunset && time < sunrise)
+        // Night runs from sunset to sunrise, over the wrap when sunrise comes before sunset.
+        if(sunset < sunrise ? time > sunset && time < sunrise : time > sunset || time < sunrise)
         {
             // Skip is called by name, so renaming it stops this.
             Invoke("Skip", intime);

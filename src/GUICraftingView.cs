@@ -54,8 +54,8 @@ public class GUICraftingView : MonoBehaviour, IUpdatable
         int count = data.recipes.Count;
         List<CraftRecipe> cur = data.recipes.Where(new Func<CraftRecipe, bool>((CraftRecipe r) => { return owner.Inv.ContainsRange(r.ingredients); })).ToList();
         OnRectTransformDimensionsChangeMe(cur.Count);
-        // Row heights come from the full recipe count, not the filtered one.
-        Vector2 vect = new Vector2(1 , 1f / count);
+        // Row heights come from the filtered recipe count, so the listed rows fill the container.
+        Vector2 vect = new Vector2(1 , 1f / cur.Count);
         // Every child is destroyed here, so templates must sit outside container.
         foreach(Transform t in container)
         {
@@ -66,7 +66,7 @@ public class GUICraftingView : MonoBehaviour, IUpdatable
             GameObject o = Instantiate(elementTemplate.gameObject);
             RectTransform rect = o.transform as RectTransform;
             rect.SetParent(container);
-            // Stacks rows from the top: row x spans 1-(x+1)/count to 1-x/count.
+            // Stacks rows from the top: row x spans 1-(x+1)/cur.Count to 1-x/cur.Count.
             rect.anchorMin = new Vector2(0, 1 - vect.y * (x + 1));
             rect.anchorMax = new Vector2(1, 1 - vect.y * x);
             rect.sizeDelta = Vector2.one;

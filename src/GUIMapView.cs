@@ -96,7 +96,18 @@ public class GUIMapView : MonoBehaviour {
 		catch
 		{
 		}
+		shiftNames(index);
 		Destroy(MarkerObjects.GetChild(index).gameObject);
+	}
+
+	/// <summary>
+	/// Names of the marks after a removed one move down one index, as the marks do.
+	/// </summary>
+	void shiftNames(int removed)
+	{
+		foreach (var key in mark_names.Keys.ToList())
+			if (mark_names[key] > removed)
+				mark_names[key]--;
 	}
 
 	public void RemoveMark(string name)
@@ -106,6 +117,7 @@ public class GUIMapView : MonoBehaviour {
 		var visindex = mark_names[name];
 		marks.RemoveAt(visindex);
 		mark_names.Remove(name);
+		shiftNames(visindex);
 		Destroy(MarkerObjects.GetChild(visindex).gameObject);
 	}
 

@@ -159,7 +159,7 @@ public class GameController : MonoBehaviour
 
     public void Review()
     {
-        Application.OpenURL("market://search?q=pub:" + Application.bundleIdentifier);
+        Application.OpenURL("market://details?id=" + Application.bundleIdentifier);
     }
 
     public void More()

@@ -564,6 +564,7 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 		UseableItem item = inventory.InteractionSlot;
 		if(item == null) return;
 		if(building == null) {
+			__flag = false;
 
 			building = this.StartCoroutine(BuildingState(specialize(item), item)); 
 		}
@@ -766,7 +767,7 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 			animationController.SetTrigger ("Attack");
 	}
 	public void PressAction() {
-		// Once the field is set, it is never cleared in this class.
+		// The field is cleared when the next session begins.
 		if(building != null && !__flag) {
 			__flag = true;
 			AbortBuilding();

@@ -62,6 +62,8 @@ public class SelfScreen : MonoBehaviour {
         c.targetTexture = null;
 
         byte[] bytes = screenTexture.EncodeToPNG();
+        Destroy(tmpBuffer);
+        Destroy(screenTexture);
 
         if (!System.IO.Directory.Exists("Screenshots"))
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -74,6 +75,8 @@ public class InventoryTests : Play
         Assert.Equal((9, 0, 2), (Held("Wood"), Held("Iron"), Held("IronSword")));
         Assert.DoesNotContain(Item.TypeHelper.Get("Iron"), level.Inventory.Inv.slots.Keys);
         Assert.Equal(before.Except(new[] { "IronSword", "IronCrossbow" }), Recipes());
+        var rows = level.InventoryGUI.GetComponentsInChildren<GUICraftingRecipe>().Select(r => (RectTransform)r.transform);
+        Assert.Equal(0f, rows.Min(r => r.anchorMin.y), 4); // the listed rows fill the container
         Assert.Contains("IronSword 2", Grid());
         Assert.Contains("Wood 9", Grid());
         Assert.DoesNotContain(Grid(), c => c.StartsWith("Iron "));
@@ -168,6 +171,8 @@ public class InventoryTests : Play
         Assert.Single(c.slots);
         Assert.False(c.slots.ContainsKey(iron));
         Assert.False(c.Contains(iron, 0));
+        Assert.Throws<NotEnoughException>(() => c.RemoveRange(S(("Wood", 1), ("Iron", 1)), false));
+        Assert.Equal(2, c.slots[wood]);
     }
 
     [Fact]
@@ -215,6 +220,15 @@ public class InventoryTests : Play
         Assert.Equal(("StoneHammer", "Active.Weapon", "Icons/StoneHammer"), (d.Name, ItemFactory.GetType(d.Type), d.icon_path));
         Assert.Equal(Lib.items["StoneHammer"].description, d.description);
 
+        var armor = (ArmorItem)ItemFactory.Create(7, "Armor");
+        var axe = (ActiveItem)ItemFactory.Create(8, "Active");
+        (armor.Protection, axe.Efficiency) = (12.5f, 0.75f);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma decimal separator
+        try { armor.Import(armor.Export()); axe.Import(axe.Export()); }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal((12.5f, 0.75f), (armor.Protection, axe.Efficiency));
+
         ItemDataCollection lib = new XElement("ItemList", (XElement)Lib);
         Assert.Equal(Lib.items.Keys.OrderBy(k => k), lib.items.Keys.OrderBy(k => k));
         Assert.All(lib.items, p => Assert.Equal(ItemFactory.GetType(Lib[p.Key]), ItemFactory.GetType(p.Value.Type)));
@@ -223,7 +237,10 @@ public class InventoryTests : Play
         File.Delete(file);
         var codes = Item.TypeHelper.Data.ToList();
         Item.TypeHelper.WriteData(file);
+        Item.TypeHelper.Remove("Wood");
         Item.TypeHelper.Add("Extra");
+        Assert.Equal("Extra", Item.TypeHelper.Get(Item.TypeHelper.Get("Extra")));
+        Assert.Equal(codes.Count, Item.TypeHelper.DataReversed.Count);
         Item.TypeHelper.ReadData(file);
         Assert.Equal(codes, Item.TypeHelper.Data.ToList());
         Assert.Equal("IronSword", Item.TypeHelper.Get(17));

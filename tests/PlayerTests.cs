@@ -108,6 +108,13 @@ public class PlayerTests : Play
         Assert.False(level.BuildingGUI.activeSelf);
         Assert.Equal(1, Held("WoodFloor"));
         Assert.Equal(4, SaveManager.self.buildings.Count);
+        for (int session = 0; session < 2; session++) // the action button aborts each session, not only the first
+        {
+            Use("WoodFloor");
+            Cmds("look Chest", "wait 0.6", "tap Action", "wait 0.1");
+            Assert.Null(G("FloorPreview(Clone)"));
+            Assert.False(level.ContainerGUI.activeSelf);
+        }
         Assert.Empty(Host.Errors);
     }
 

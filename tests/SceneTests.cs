@@ -38,6 +38,21 @@ public class SceneTests : Play
         Cmds("tap Sleep", "wait 1.1");
         Assert.InRange(level.Day.time, 0.95f, 0.96f);
         Assert.Equal(2, sunrise);
+
+        // With night as long as day, sunrise (0) comes before sunset (0.5): a night over the wrap is skipped too.
+        var even = new GameObject("EvenDay");
+        even.SetActive(false);
+        var day = even.AddComponent<DayTimeController>();
+        (day.dayLength, day.nightLength) = (50f, 50f);
+        int rose = 0;
+        day.OnSunrise.AddListener(() => rose++);
+        even.SetActive(true);
+        Cmd("wait 0.1");
+        day.time = 0.7f;
+        Assert.True(day.SkipNight(0.5f));
+        Cmd("wait 0.6");
+        Assert.InRange(day.time, 0f, 0.01f);
+        Assert.Equal(2, rose);
     }
 
     [Fact]
@@ -101,7 +116,7 @@ public class SceneTests : Play
         Assert.Equal(1f, Find<Slider>("LoadingBar").value);
         Assert.Equal(2, SceneManager.lastLoaded);
         Cmds("tap Review", "tap More", "tap Erase");
-        Assert.Contains("OpenURL market://search?q=pub:" + Application.bundleIdentifier, log);
+        Assert.Contains("OpenURL market://details?id=" + Application.bundleIdentifier, log);
         Assert.Contains("OpenURL market://search?q=pub:" + Application.companyName, log);
         Assert.False(File.Exists("buildings.sav"));
         Cmd("tap Quit");

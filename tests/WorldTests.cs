@@ -91,6 +91,7 @@ public class WorldTests : Play
         for (int i = 0; i < 120; i++) { Host.Step(); if (level.Inventory.HP < last) hp.Add(last - level.Inventory.HP); last = level.Inventory.HP; }
         Assert.NotEmpty(hp);
         Assert.Equal(bear.DamageValue * 0.5f, hp[0], 3);
+        Assert.Equal(0, bear.transform.childCount); // each bite's trigger object is gone
         Assert.Equal(60f, bear.HP);
         Cmd("tap Attack");
         Assert.Equal(60f - 30f * 1.58f, bear.HP, 3);
@@ -238,13 +239,17 @@ public class WorldTests : Play
         Assert.Equal(new[] { "Bring a pumpkin", "Gather wood" }, Texts(list));
         Assert.Equal(new[] { "Icons/QuestUndone", "Icons/QuestDone" }, list.GetComponentsInChildren<UnityEngine.UI.Image>().Select(i => i.sprite.name));
         var map = level.JournalGUI.GetComponent<GUIJournal>().map;
+        void Centred(string at)
+        {
+            var r = map.content.rect; var p = Host.Find(at).transform.position;
+            Assert.Equal((r.center.x + p.x * 0.45f) * 1.2f / r.width + 0.5f, map.viewport.horizontalNormalizedPosition, 4);
+            Assert.Equal((r.center.y + p.z * 0.46f) * 1.2f / r.height + 0.5f, map.viewport.verticalNormalizedPosition, 4);
+        }
         foreach (var (quest, text, at) in new[] { ("Gather wood", "Bring 20 wood to the chest.", "Chest"), ("Bring a pumpkin", "Grow a pumpkin and bring it to the trader.", "Trader") })
         {
             Cmds("tap " + quest, "wait 0.1");
             Assert.Equal(new[] { quest, text }, Texts(Host.Find("QuestRecord")));
-            var r = map.content.rect; var p = Host.Find(at).transform.position;
-            Assert.Equal((r.center.x + p.x * 0.45f) * 1.2f / r.width + 0.5f, map.viewport.horizontalNormalizedPosition, 4);
-            Assert.Equal((r.center.y + p.z * 0.46f) * 1.2f / r.height + 0.5f, map.viewport.verticalNormalizedPosition, 4);
+            Centred(at);
         }
         Host.Find("Trader").transform.position = new Vector3(20f, 1f, -30f);
         Teleport(new Vector3(5f, 0.92f, 5f));
@@ -254,6 +259,12 @@ public class WorldTests : Play
         var c = map.content.rect.center;
         Assert.Equal((Vector3)(new Vector2(9f, -13.8f) + c), marks.Single(m => m.color == Color.yellow).transform.localPosition);
         Assert.Equal((Vector3)(new Vector2(2.25f, 2.3f) + c), marks.Single(m => m.color == Color.white).transform.localPosition);
+        map.RemoveMark(level.Player.transform); // marks named after a removed one keep their marks
+        map.CenterView("Bring a pumpkin");
+        Centred("Trader");
+        map.RemoveMark("Bring a pumpkin");
+        map.CenterView("Gather wood");
+        Centred("Chest");
         Assert.Empty(Host.Errors);
     }
 

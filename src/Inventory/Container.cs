@@ -128,7 +128,7 @@ namespace Inventory {
                     return false;
             } else
                 foreach (var slot in count)
-                    Remove(slot);
+                    Remove(slot.item, slot.count);
 
             return true;
         }

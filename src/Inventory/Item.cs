@@ -46,9 +46,10 @@ namespace Inventory {
             }
 
             public static void Add(string s) {
-                // The new code is the current entry count. With 3 entries, the next name gets code
-                // 3.
+                // The new code is the first free one from the current entry count. With 3 entries
+                // coded 0 to 2, the next name gets code 3.
                 var l = Data.Count;
+                while(DataReversed.ContainsKey(l)) l++;
                 Data.Add(s, l);
                 DataReversed.Add(l, s);
             }

@@ -61,8 +61,8 @@ namespace Inventory {
         public override void Import(XElement e) {
             XElement x = e;
             type = (Type)System.Enum.Parse(typeof(Type), x.Element("Type").Value);
-            Damage = float.Parse(x.Element("Damage").Value);
-            Efficiency = float.Parse(x.Element("Efficiency").Value);
+            Damage = float.Parse(x.Element("Damage").Value, System.Globalization.CultureInfo.InvariantCulture);
+            Efficiency = float.Parse(x.Element("Efficiency").Value, System.Globalization.CultureInfo.InvariantCulture);
             DoubleHanded = bool.Parse(x.Element("DoubleHanded").Value);
         }
     }
@@ -87,7 +87,7 @@ namespace Inventory {
         public override void Import(XElement e) {
             XElement x = e;
             MaxDurability = int.Parse(x.Element("MaxDurability").Value);
-            Protection = float.Parse(x.Element("Protection").Value);
+            Protection = float.Parse(x.Element("Protection").Value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

@@ -72,12 +72,13 @@ namespace UnityEngine
             }
             Gizmos.BeginFrame();
             Broadcast("OnDrawGizmos");
-            Resume(c => c.wait is WaitForEndOfFrame);
+            // As in the engine, destruction comes before the end-of-frame coroutines.
             foreach (var d in destroys.Where(d => Time.time >= d.at).ToList())
             {
                 destroys.Remove(d);
                 DestroyNow(d.obj);
             }
+            Resume(c => c.wait is WaitForEndOfFrame);
             if (QuitRequested) ApplicationQuit();
         }
 
