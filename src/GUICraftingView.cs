@@ -51,7 +51,6 @@ public class GUICraftingView : MonoBehaviour, IUpdatable
     public void UpdateState()
     {
         int x = 0;
-        int count = data.recipes.Count;
         List<CraftRecipe> cur = data.recipes.Where(new Func<CraftRecipe, bool>((CraftRecipe r) => { return owner.Inv.ContainsRange(r.ingredients); })).ToList();
         OnRectTransformDimensionsChangeMe(cur.Count);
         // Row heights come from the filtered recipe count, so the listed rows fill the container.
