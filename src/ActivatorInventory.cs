@@ -20,13 +20,13 @@ public class ActivatorInventory : MonoBehaviour, IInventoryHolder, IDamageable {
         }
         set {
             // A positive difference means damage; zero or negative means healing.
-            var dir = hp - value;
-            if(dir > 0) {
+            var damage = hp - value;
+            if(damage > 0) {
                 // Armour scales the damage by Protection percent. With Protection 30, a 10 point
                 // hit becomes 3.
                 if(body)
-                    dir *= body.Protection * 0.01f;
-                hp -= dir;
+                    damage *= body.Protection * 0.01f;
+                hp -= damage;
                 SoundController.self.PlaySound(6);
             }
             else

@@ -54,30 +54,30 @@ public class DayTimeController : MonoBehaviour
         if (sunrise < 0) sunrise++;
     }
 
-    private bool flag;
+    private bool sunriseRaised;
 
-    private bool flag2;
+    private bool sunsetRaised;
 
     private void Update()
     {
         time += delta * Time.deltaTime;
-        if (!flag && time > sunrise)
+        if (!sunriseRaised && time > sunrise)
         {
             OnSunrise.Invoke();
-            flag = true;
+            sunriseRaised = true;
         }
 
-        if (!flag2 && time > sunset)
+        if (!sunsetRaised && time > sunset)
         {
             OnSunset.Invoke();
-            flag2 = true;
+            sunsetRaised = true;
         }
         // Wrapping resets the flags so both events fire again next cycle.
         if(time > 1)
         {
             time -= 1;
-            flag = false;
-            flag2 = false;
+            sunriseRaised = false;
+            sunsetRaised = false;
         }
     }
 
@@ -85,7 +85,7 @@ public class DayTimeController : MonoBehaviour
     {
         // Lands just before sunrise so the next Update raises OnSunrise; a jump back over the
         // wrap starts a new cycle.
-        if (time > sunrise) flag = flag2 = false;
+        if (time > sunrise) sunriseRaised = sunsetRaised = false;
         time = sunrise- 0.0001f;
     }
 

@@ -42,7 +42,7 @@ public class GUICraftingView : MonoBehaviour, IUpdatable
 		
 	}
 
-    void OnRectTransformDimensionsChangeMe(int count)
+    void SetRowCount(int count)
     {
         // Sets height to count rows, each parent width divided by width.
         container.sizeDelta = new Vector2(1f, count * (container.parent as RectTransform).rect.width / width);
@@ -52,7 +52,7 @@ public class GUICraftingView : MonoBehaviour, IUpdatable
     {
         int x = 0;
         List<CraftRecipe> cur = data.recipes.Where(new Func<CraftRecipe, bool>((CraftRecipe r) => { return owner.Inv.ContainsRange(r.ingredients); })).ToList();
-        OnRectTransformDimensionsChangeMe(cur.Count);
+        SetRowCount(cur.Count);
         // Row heights come from the filtered recipe count, so the listed rows fill the container.
         Vector2 vect = new Vector2(1 , 1f / cur.Count);
         // Every child is destroyed here, so templates must sit outside container.

@@ -63,14 +63,14 @@ public class GUIInfoBoard : MonoBehaviour, IUpdatable
 		info.text = data.description; 
 
 		action.gameObject.SetActive(true);
-		Item temp = ItemDataManager.self.Library.Get(selected.item).Type;
+		Item item = ItemDataManager.self.Library.Get(selected.item).Type;
 		// Wearables get the equip icon, food gets eat, other useables get build; anything else
 		// hides the button.
-		if (temp is WearableItem)
+		if (item is WearableItem)
 			action.GetComponent<GUIIconButton>().Item = equip;
-		else if ((temp as UseableItem) != null)
+		else if ((item as UseableItem) != null)
 		{
-			if ((temp as UseableItem).type == UseableItem.Type.Food)
+			if ((item as UseableItem).type == UseableItem.Type.Food)
 				action.GetComponent<GUIIconButton>().Item = eat;
 			else action.GetComponent<GUIIconButton>().Item = build;
 		}

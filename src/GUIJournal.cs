@@ -26,7 +26,7 @@ public class GUIJournal : MonoBehaviour, IUpdatable
 	{
 	}
 
-	private void OnRectTransformDimensionsChangeMe(int count)
+	private void SetRowCount(int count)
 	{
 		// The content height is one template row per quest.
 		container.sizeDelta = new Vector2(1, count * (elementTemplate.transform as RectTransform).rect.height);
@@ -68,7 +68,7 @@ public class GUIJournal : MonoBehaviour, IUpdatable
 			return;
 		// With zero quests size.y becomes infinite; the loop does not run then.
 		int count = data.Count();
-		OnRectTransformDimensionsChangeMe(count);
+		SetRowCount(count);
 		{
 			Vector2 size = new Vector2(1, (float)1/ count);
 

@@ -564,7 +564,7 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 		UseableItem item = inventory.InteractionSlot;
 		if(item == null) return;
 		if(building == null) {
-			__flag = false;
+			actionAborted = false;
 
 			building = this.StartCoroutine(BuildingState(specialize(item), item)); 
 		}
@@ -746,30 +746,29 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 	public void CreateArrow() {
 		arrowPoint.gameObject.SetActive (true);
 	}
-	private bool __flag;
+	private bool actionAborted;
 	public void PressAttack() {
 		// check it we're pointing to some npc
 		// and talk to it
 		GameObject go = RaycastType<InteractibleObject>();
-		// This local shadows the field; the field is read and set only in PressAction.
-		bool __flag = false;
+		bool attack = false;
 		if(go != null) {
 			var talkable = go.GetComponent<TalkableObject>();
 			if(talkable != null) {
 				talkable.Activate(this,InteractionCode.Talk,1f);
 			}
 			else
-				__flag = true;
+				attack = true;
 		}
 		else
-			__flag = true;
-		if(__flag)
+			attack = true;
+		if(attack)
 			animationController.SetTrigger ("Attack");
 	}
 	public void PressAction() {
 		// The field is cleared when the next session begins.
-		if(building != null && !__flag) {
-			__flag = true;
+		if(building != null && !actionAborted) {
+			actionAborted = true;
 			AbortBuilding();
 			return;
 		}

@@ -46,10 +46,10 @@ public class SelfScreen : MonoBehaviour {
         // screen; each camera's own target texture is put back afterwards.
         foreach (Camera cc in cameras.OrderBy(x=>x.depth))
         {
-            RenderTexture beckupBuffer = cc.targetTexture;
+            RenderTexture backupBuffer = cc.targetTexture;
             cc.targetTexture = tmpBuffer;
             cc.Render();
-            cc.targetTexture = beckupBuffer;
+            cc.targetTexture = backupBuffer;
         }      
         RenderTexture.active = tmpBuffer;
 

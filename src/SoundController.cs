@@ -93,7 +93,7 @@ public class SoundController : MonoBehaviour
     /// Fades out in 0.01 steps every 0.1 s, swaps the clip, then fades back up; a volume of 1 takes
     /// about 10 s each way.
     /// </summary>
-    private IEnumerator musicChanger(int comp)
+    private IEnumerator musicChanger(int clip)
     {
         // Only the source fades, so PlayerPrefs keep the player's MusicVolume.
         while (musicSource.volume > 0.0f)
@@ -101,7 +101,7 @@ public class SoundController : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
             musicSource.volume -= 0.01f;
         }
-        musicSource.clip = musicClips[comp];
+        musicSource.clip = musicClips[clip];
         musicSource.Play();
         while (musicSource.volume < MusicVolume)
         {

@@ -71,9 +71,9 @@ namespace Inventory {
                 onChange.Invoke ();
         }
 
-        public bool AddRange (IEnumerable<Slot> count)
+        public bool AddRange (IEnumerable<Slot> range)
         {
-            foreach (var slot in count)
+            foreach (var slot in range)
                 Add (slot);
 
             return true;
@@ -92,9 +92,9 @@ namespace Inventory {
             return true;
         }
 
-        public bool ContainsRange (IEnumerable<Slot> count)
+        public bool ContainsRange (IEnumerable<Slot> range)
         {
-            foreach (var slot in count)
+            foreach (var slot in range)
                 if (!Contains (slot))
                     return false;
             return true;
@@ -116,18 +116,18 @@ namespace Inventory {
             }
         }
 
-        public bool RemoveRange (IEnumerable<Slot> count, bool safe = true)
+        public bool RemoveRange (IEnumerable<Slot> range, bool safe = true)
         {
             // Checks every slot first, so a shortage returns false before anything is removed.
             // With safe false, a shortage throws partway and earlier removals stay applied.
             if (safe) {
-                if (ContainsRange (count))
-                    foreach (var slot in count)
+                if (ContainsRange (range))
+                    foreach (var slot in range)
                         Remove(slot);
                 else
                     return false;
             } else
-                foreach (var slot in count)
+                foreach (var slot in range)
                     Remove(slot.item, slot.count);
 
             return true;

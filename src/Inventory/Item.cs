@@ -41,8 +41,8 @@ namespace Inventory {
                 }
             }
 
-            public static string Get(int s) {
-                return DataReversed[s];
+            public static string Get(int code) {
+                return DataReversed[code];
             }
 
             public static void Add(string s) {
