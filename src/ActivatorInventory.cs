@@ -30,7 +30,7 @@ public class ActivatorInventory : MonoBehaviour, IInventoryHolder, IDamageable {
                 SoundController.self.PlaySound(6);
             }
             else
-                hp = Mathf.Min(value, 100);
+                hp = Mathf.Min(value, MaxHP);
 
             if(GUIhp)
                 GUIhp.value = hp;

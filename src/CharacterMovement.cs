@@ -131,8 +131,6 @@ public class CharacterMovement : MonoBehaviour {
                 zSpeed = -swimGravity * Time.deltaTime;
         } else
         {
-            CharacterController c = GetComponent<CharacterController>();
-
             // Vertical speed builds up each step until a ground ray resets it.
             zSpeed -= gravity * Time.deltaTime;
 

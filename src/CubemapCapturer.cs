@@ -58,7 +58,6 @@ public class CubemapCapturer : MonoBehaviour {
         // An empty fileName saves the file as "cube".
         string name = (fileName != string.Empty) ? fileName : "cube";
 
-        List<byte> byteIM = new List<byte>();
         string path = Path.Combine("Assets", "Textures", name + ".png");
 
         // The strip is 6*resolution by resolution with faces in the order -X, +X, +Y, -Y, -Z, +Z.
@@ -68,9 +67,9 @@ public class CubemapCapturer : MonoBehaviour {
 
         texture.SetPixels(resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.PositiveX).Reverse().ToArray(), resolution));
 
-        texture.SetPixels(2 * resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.PositiveY).ToArray(), resolution));
+        texture.SetPixels(2 * resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.PositiveY), resolution));
 
-        texture.SetPixels(3 * resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.NegativeY).ToArray(), resolution));
+        texture.SetPixels(3 * resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.NegativeY), resolution));
 
         texture.SetPixels(4 * resolution, 0, resolution, resolution, mirror(c.GetPixels(CubemapFace.NegativeZ).Reverse().ToArray(), resolution));
 

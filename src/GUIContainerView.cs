@@ -57,8 +57,8 @@ public class GUIContainerView : MonoBehaviour, IUpdatable
     {
         get
         {
-            // Owner must be a Component, or the cast fails.
-            return ((UnityEngine.Object)Owner as Component).GetComponent<ITrigger>();
+            // Owner must be a Component, or this throws.
+            return (Owner as Component).GetComponent<ITrigger>();
         }
     }
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Inventory;
-using System;
 
 /// <summary>
 /// Lists only the recipes whose ingredients the owner holds.
@@ -51,7 +50,7 @@ public class GUICraftingView : MonoBehaviour, IUpdatable
     public void UpdateState()
     {
         int x = 0;
-        List<CraftRecipe> cur = data.recipes.Where(new Func<CraftRecipe, bool>((CraftRecipe r) => { return owner.Inv.ContainsRange(r.ingredients); })).ToList();
+        List<CraftRecipe> cur = data.recipes.Where(r => owner.Inv.ContainsRange(r.ingredients)).ToList();
         SetRowCount(cur.Count);
         // Row heights come from the filtered recipe count, so the listed rows fill the container.
         Vector2 vect = new Vector2(1 , 1f / cur.Count);

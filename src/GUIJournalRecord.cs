@@ -64,7 +64,7 @@ public class GUIJournalRecord: MonoBehaviour, IQuestInfo
 		get { return info.Name; }
 		set { 
 			if (CaptionLabel)
-			CaptionLabel.text = (value);
+			CaptionLabel.text = value;
 		}
 	}
 
@@ -72,7 +72,7 @@ public class GUIJournalRecord: MonoBehaviour, IQuestInfo
 	{
 		get { return info.Description; }
 		set { if (DescriptionLabel)
-			DescriptionLabel.text = (value); }
+			DescriptionLabel.text = value; }
 	}
 	
 	public bool Done{

@@ -63,7 +63,7 @@ public class GUIMapView : MonoBehaviour {
 
 	void AddMarker(Transform mark)
 	{
-		if ((mark).GetComponent<IMapMarker>() == null)
+		if (mark.GetComponent<IMapMarker>() == null)
 			return;
 		var marker = Instantiate(markerTemplate);
 		marker.transform.SetParent(MarkerObjects.transform);
@@ -75,7 +75,7 @@ public class GUIMapView : MonoBehaviour {
 		var holder = MarkerObjects;
 		// The holder is built first so inspector marks come before this one, keeping indices
 		// aligned.
-		if ((m).GetComponent<IMapMarker>() == null)
+		if (m.GetComponent<IMapMarker>() == null)
 			return -1;
 		marks.Add(m);
 		var marker = Instantiate(markerTemplate);
@@ -138,7 +138,7 @@ public class GUIMapView : MonoBehaviour {
 	void Update () {
 		for (int i = 0; i < marks.Count; i++)
 		{
-			var comp = (marks[i]).GetComponent<IMapMarker>();
+			var comp = marks[i].GetComponent<IMapMarker>();
 			var image = MarkerObjects.GetChild(i).GetComponent<Image>();
 			if (comp.Icon != null)
 				image.sprite = comp.Icon;

@@ -392,8 +392,7 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 					buildingCommit = false;
 					buildingAbort = false;
 					// FloorFarm (0x12) indexes floors[2].
-					GameObject tar = floors[(int)type & 0xF];
-					GameObject g = Instantiate<GameObject>(tar);
+					GameObject g = Instantiate<GameObject>(floors[(int)type & 0xF]);
 					g.transform.position = preview.transform.position;
 					g.transform.rotation = preview.transform.rotation;
 					Destroy(preview);
@@ -436,9 +435,7 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 				if(pv.CanBuild && buildingCommit) {
 					buildingCommit = false;
 					buildingAbort = false;
-					int ind = (int)type & 0xF;
-					GameObject tarwall = walls[ind];
-					GameObject g = Instantiate<GameObject>(tarwall);
+					GameObject g = Instantiate<GameObject>(walls[(int)type & 0xF]);
 					g.transform.position = preview.transform.position;
 					g.transform.rotation = preview.transform.rotation;
 					Destroy(preview);
@@ -481,8 +478,7 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 					if(pv.CanBuild && buildingCommit) {
 						buildingCommit = false;
 						buildingAbort = false;
-						GameObject tar = roof;
-						GameObject g = Instantiate<GameObject>(tar);
+						GameObject g = Instantiate<GameObject>(roof);
 						g.transform.position = preview.transform.position;
 						g.transform.rotation = preview.transform.rotation;
 						Destroy(preview);

@@ -11,8 +11,8 @@ public class InteractionMaker : MonoBehaviour {
             container = transform;
         // Enumerating a Transform yields its direct children only, so deeper descendants get no
         // component.
-        foreach (var t in container) {
-            var g = (t as Transform).gameObject;
+        foreach (Transform t in container) {
+            var g = t.gameObject;
             // Every child gets a new InteractibleResource with the same code, tag and name.
             var r = g.AddComponent<InteractibleResource>();
             r.code = code;

@@ -51,10 +51,7 @@ namespace Inventory {
 
         public List<Slot> Slots { get 
             {
-                return slots.Select(x => {
-                    Slot slot = new Slot(x.Key, x.Value);
-                    return slot;
-                }).ToList();
+                return slots.Select(x => new Slot(x.Key, x.Value)).ToList();
             }
         }
 

@@ -11,8 +11,6 @@ namespace Inventory {
         public List<CraftRecipe> recipes;
 
         void Start () {
-            // The item library is fetched here but not used by Load.
-            ItemDataCollection library = GetComponent<ItemDataManager>().Library;
             Load();
         }
 

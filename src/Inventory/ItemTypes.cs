@@ -59,11 +59,10 @@ namespace Inventory {
         /// Every element must be present and parseable, otherwise this throws.
         /// </summary>
         public override void Import(XElement e) {
-            XElement x = e;
-            type = (Type)System.Enum.Parse(typeof(Type), x.Element("Type").Value);
-            Damage = float.Parse(x.Element("Damage").Value, System.Globalization.CultureInfo.InvariantCulture);
-            Efficiency = float.Parse(x.Element("Efficiency").Value, System.Globalization.CultureInfo.InvariantCulture);
-            DoubleHanded = bool.Parse(x.Element("DoubleHanded").Value);
+            type = (Type)System.Enum.Parse(typeof(Type), e.Element("Type").Value);
+            Damage = float.Parse(e.Element("Damage").Value, System.Globalization.CultureInfo.InvariantCulture);
+            Efficiency = float.Parse(e.Element("Efficiency").Value, System.Globalization.CultureInfo.InvariantCulture);
+            DoubleHanded = bool.Parse(e.Element("DoubleHanded").Value);
         }
     }
 
@@ -85,9 +84,8 @@ namespace Inventory {
         /// Both elements are required.
         /// </summary>
         public override void Import(XElement e) {
-            XElement x = e;
-            MaxDurability = int.Parse(x.Element("MaxDurability").Value);
-            Protection = float.Parse(x.Element("Protection").Value, System.Globalization.CultureInfo.InvariantCulture);
+            MaxDurability = int.Parse(e.Element("MaxDurability").Value);
+            Protection = float.Parse(e.Element("Protection").Value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 

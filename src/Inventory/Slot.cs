@@ -38,7 +38,7 @@ namespace Inventory {
         /// neither input is changed.
         /// </summary>
         public Slot Merge(Slot slot) {
-            if (item.GetHashCode () == slot.item.GetHashCode ())
+            if (item == slot.item)
                 return new Slot ( item, count + slot.count );
             return null;
         }
