@@ -526,21 +526,21 @@ public class Interaction : MonoBehaviour, IInventoryHolder {
 		b.SetActive(true);
 	}
 	BuildingType specialize(UseableItem item) {
-		var c = Inventory.Item.TypeHelper.Get(item.typecode);
+		var name = Inventory.Item.TypeHelper.Get(item.typecode);
 		BuildingType type;
 		switch(item.type) {
 		case UseableItem.Type.Building:
 		case UseableItem.Type.Floor:
 		default:
-			if(c.Contains("Farm"))
+			if(name.Contains("Farm"))
 				type = BuildingType.FloorFarm;
 			else
 				type = BuildingType.Floor;
 			break;
 		case UseableItem.Type.Walls:
 			type = BuildingType.Wall;
-			if(c.Contains("Door")) type = BuildingType.WallDoorWood;
-			else if(c.Contains("Window")) type = BuildingType.WallWindowWood;
+			if(name.Contains("Door")) type = BuildingType.WallDoorWood;
+			else if(name.Contains("Window")) type = BuildingType.WallWindowWood;
 			// windows and doors done
 			break;
 		case UseableItem.Type.Roof:

@@ -9,7 +9,7 @@ public partial class ItemModel {
 	/// </summary>
 	public void UpdateState() {
 		if(model) {
-			model.i = stage;
+			model.tier = stage;
 			model.Dirty = true;
 			// Stages above 5 spill into the jewel material. Stage 7 gives blade 5 and jewel 2;
 			// stage 3 gives blade 3 and jewel 0.

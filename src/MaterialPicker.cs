@@ -2,7 +2,7 @@ using UnityEngine;
 
 public partial class MaterialPicker : MonoBehaviour {
 	public Texture2D[] materials;
-	internal int i = 0;
+	internal int tier = 0;
 	void Awake() {
 		Dirty = false;
 	}
@@ -13,7 +13,7 @@ public partial class MaterialPicker : MonoBehaviour {
 	{	
 		if(Dirty) {
 			foreach(var o in models) {
-				if(o) o.material.mainTexture = materials[i];
+				if(o) o.material.mainTexture = materials[tier];
 			}
 			Dirty = false;
 		}
@@ -22,13 +22,13 @@ public partial class MaterialPicker : MonoBehaviour {
 	/// The index is clamped to the materials range at both ends.
 	/// </summary>
 	public void NextTier() {
-		i++;
-		if(i >= materials.Length) i = materials.Length - 1;
+		tier++;
+		if(tier >= materials.Length) tier = materials.Length - 1;
 		Dirty = true;
 	}
 	public void PreviousTier() {
-		i--;
-		if(i < 0) i = 0;
+		tier--;
+		if(tier < 0) tier = 0;
 		Dirty = true;
 	}
 	public bool Dirty {

@@ -212,9 +212,9 @@ public class SceneTests : Play
         // A material picker's tier stays within its textures.
         var picker = level.Eyes.transform.Find("SwordModel").GetComponent<MaterialPicker>();
         picker.PreviousTier();
-        Assert.Equal(0, picker.i);
+        Assert.Equal(0, picker.tier);
         for (int i = 0; i < 12; i++) picker.NextTier();
-        Assert.Equal(9, picker.i);
+        Assert.Equal(9, picker.tier);
         Assert.Empty(Host.Errors);
     }
 }

@@ -45,8 +45,8 @@ namespace Inventory {
         {
             // Takes whichever pair the dictionary enumerates last, which need not be the last one
             // added. Throws InvalidOperationException when empty.
-            var tmp = slots.ToList().Last();
-            Remove(tmp.Key, tmp.Value);
+            var last = slots.ToList().Last();
+            Remove(last.Key, last.Value);
         }
 
         public List<Slot> Slots { get 

@@ -37,13 +37,13 @@ namespace Inventory {
         public static Item Create ( int typecode, string type ) {
             // The first token selects the kind and the optional second token the subtype.
             // "Active.Pickaxe" and "Active Pickaxe" both make a pickaxe.
-            var items = type.Split ( '.', ':', ',', ' ', '_' );
-            switch(items[0]) {
+            var tokens = type.Split ( '.', ':', ',', ' ', '_' );
+            switch(tokens[0]) {
                 case "Resource":
                     // A missing subtype falls back to the first listed default: Wood, Axe or Food.
-                    return _createResource(typecode, items.Length > 1 ? items[1] : ResourceItem.Type.Wood.ToString());
+                    return _createResource(typecode, tokens.Length > 1 ? tokens[1] : ResourceItem.Type.Wood.ToString());
                 case "Active":
-                    return _createActive(typecode, items.Length > 1 ? items[1] : ActiveItem.Type.Axe.ToString());
+                    return _createActive(typecode, tokens.Length > 1 ? tokens[1] : ActiveItem.Type.Axe.ToString());
                 case "Passive":
                 // "Torch" is accepted as another name for a passive item.
                 case "Torch":
@@ -51,7 +51,7 @@ namespace Inventory {
                 case "Armor":
                     return _createArmor(typecode);
                 case "Useable":
-                    return _createUseable(typecode, items.Length > 1 ? items[1] : UseableItem.Type.Food.ToString());
+                    return _createUseable(typecode, tokens.Length > 1 ? tokens[1] : UseableItem.Type.Food.ToString());
                 case "Miscellaneous":
                     return _createMisc(typecode);
                 default:
